@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Configuration;
+using System.Data;
+using System.Data.OracleClient;
+public partial class WaterBodiesPark : System.Web.UI.Page
+{
+    string connStr = ConfigurationManager.ConnectionStrings["con"].ConnectionString;
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (Session["USER_ID"] == null)
+        {
+            Session["USER_ID"] = null;
+            Response.Redirect("Login.aspx");
+        }
+        else
+        {
+            userid = Session["USER_ID"].ToString();
+        }
+        if (!Page.IsPostBack)
+        {
+            SetInitialRow();
+            binddate();
+        }
+    }
+    private void SetInitialRow()
+    {
+        DataTable dt = new DataTable();
+        DataRow dr = null;
+        dt.Columns.Add(new DataColumn("RowNumber", typeof(string)));
+        dt.Columns.Add(new DataColumn("txtname", typeof(string)));
+        dt.Columns.Add(new DataColumn("txtarea", typeof(string)));
+        dt.Columns.Add(new DataColumn("txtDailyrequirement", typeof(string)));
+        dt.Columns.Add(new DataColumn("txtNumberofTubewells", typeof(string)));
+        dt.Columns.Add(new DataColumn("txtDetailsofAction", typeof(string)));
+        dr = dt.NewRow();
+        dr["RowNumber"] = 1;
+        dr["txtname"] = string.Empty;
+        dr["txtarea"] = string.Empty;
+        dr["txtDailyrequirement"] = string.Empty;
+        dr["txtNumberofTubewells"] = string.Empty;
+        dr["txtDetailsofAction"] = string.Empty;
+        dt.Rows.Add(dr);
+        if (ViewState["CurrentTable"] != null)
+        {
+            ViewState["CurrentTable"] = null;
+        }
+        //Store the DataTable in ViewState
+        ViewState["CurrentTable"] = dt;
+        Gridview1.DataSource = dt;
+        Gridview1.DataBind();
+    }
+    private void AddNewRowToGrid()
+    {
+        int rowIndex = 0;
+        if (ViewState["CurrentTable"] != null)
+        {
+            DataTable dtCurrentTable = (DataTable)ViewState["CurrentTable"];
+            DataRow drCurrentRow = null;
+            if (dtCurrentTable.Rows.Count > 0)
+            {
+                for (int i = 1; i <= dtCurrentTable.Rows.Count; i++)
+                {
+                    TextBox box1 = (TextBox)Gridview1.Rows[rowIndex].Cells[1].FindControl("txtname");
+                    TextBox box2 = (TextBox)Gridview1.Rows[rowIndex].Cells[2].FindControl("txtarea");
+                    TextBox box3 = (TextBox)Gridview1.Rows[rowIndex].Cells[3].FindControl("txtDailyrequirement");
+                    TextBox box4 = (TextBox)Gridview1.Rows[rowIndex].Cells[4].FindControl("txtNumberofTubewells");
+                    TextBox box5 = (TextBox)Gridview1.Rows[rowIndex].Cells[5].FindControl("txtDetailsofAction");
+                    drCurrentRow = dtCurrentTable.NewRow();
+                    drCurrentRow["RowNumber"] = i + 1;
+                    dtCurrentTable.Rows[i - 1]["txtname"] = box1.Text;
+                    dtCurrentTable.Rows[i - 1]["txtarea"] = box2.Text;
+                    dtCurrentTable.Rows[i - 1]["txtDailyrequirement"] = box3.Text;
+                    dtCurrentTable.Rows[i - 1]["txtNumberofTubewells"] = box4.Text;
+                    dtCurrentTable.Rows[i - 1]["txtDetailsofAction"] = box5.Text;
+                    rowIndex++;
+                }
+                dtCurrentTable.Rows.Add(drCurrentRow);
+                ViewState["CurrentTable"] = dtCurrentTable;
+                Gridview1.DataSource = dtCurrentTable;
+                Gridview1.DataBind();
+            }
+        }
+        else
+        {
+            Response.Write("ViewState is null");
+        }
+        SetPreviousData();
+    }
+    private void SetPreviousData()
+    {
+        int rowIndex = 0;
+        if (ViewState["CurrentTable"] != null)
+        {
+            DataTable dt = (DataTable)ViewState["CurrentTable"];
+            if (dt.Rows.Count > 0)
+            {
+                for (int i = 0; i < dt.Rows.Count; i++)
+                {
+                    TextBox box1 = (TextBox)Gridview1.Rows[rowIndex].Cells[1].FindControl("txtname");
+                    TextBox box2 = (TextBox)Gridview1.Rows[rowIndex].Cells[2].FindControl("txtarea");
+                    TextBox box3 = (TextBox)Gridview1.Rows[rowIndex].Cells[3].FindControl("txtDailyrequirement");
+                    TextBox box4 = (TextBox)Gridview1.Rows[rowIndex].Cells[4].FindControl("txtNumberofTubewells");
+                    TextBox box5 = (TextBox)Gridview1.Rows[rowIndex].Cells[5].FindControl("txtDetailsofAction");
+                    box1.Text = dt.Rows[i]["txtname"].ToString();
+                    box2.Text = dt.Rows[i]["txtarea"].ToString();
+                    box3.Text = dt.Rows[i]["txtDailyrequirement"].ToString();
+                    box4.Text = dt.Rows[i]["txtNumberofTubewells"].ToString();
+                    box5.Text = dt.Rows[i]["txtDetailsofAction"].ToString();
+                    rowIndex++;
+                }
+            }
+        }
+    }
+    protected void ButtonAdd_Click(object sender, EventArgs e)
+    {
+        AddNewRowToGrid();
+    }
+    protected void Gridview1_RowDeleting(object sender, GridViewDeleteEventArgs e)
+    {
+        SetRowData();
+        if (ViewState["CurrentTable"] != null)
+        {
+            DataTable dt = (DataTable)ViewState["CurrentTable"];
+            int rowIndex = Convert.ToInt32(e.RowIndex);
+            if (dt.Rows.Count > 1)
+            {
+                dt.Rows.Remove(dt.Rows[rowIndex]);
+                DataRow drCurrentRow = null;
+                drCurrentRow = dt.NewRow();
+                ViewState["CurrentTable"] = dt;
+                Gridview1.DataSource = dt;
+                Gridview1.DataBind();
+                for (int i = 0; i < Gridview1.Rows.Count - 1; i++)
+                {
+                    Gridview1.Rows[i].Cells[0].Text = Convert.ToString(i + 1);
+                }
+                SetPreviousData();
+            }
+        }
+    }
+    private void SetRowData()
+    {
+        int rowIndex = 0;
+        if (ViewState["CurrentTable"] != null)
+        {
+            DataTable dtCurrentTable = (DataTable)ViewState["CurrentTable"];
+            DataRow drCurrentRow = null;
+            if (dtCurrentTable.Rows.Count > 0)
+            {
+                for (int i = 1; i <= dtCurrentTable.Rows.Count; i++)
+                {
+                    TextBox box1 = (TextBox)Gridview1.Rows[rowIndex].Cells[1].FindControl("txtname");
+                    TextBox box2 = (TextBox)Gridview1.Rows[rowIndex].Cells[2].FindControl("txtarea");
+                    TextBox box3 = (TextBox)Gridview1.Rows[rowIndex].Cells[3].FindControl("txtDailyrequirement");
+                    TextBox box4 = (TextBox)Gridview1.Rows[rowIndex].Cells[4].FindControl("txtNumberofTubewells");
+                    TextBox box5 = (TextBox)Gridview1.Rows[rowIndex].Cells[5].FindControl("txtDetailsofAction");
+                    drCurrentRow = dtCurrentTable.NewRow();
+                    drCurrentRow["RowNumber"] = i + 1;
+                    dtCurrentTable.Rows[i - 1]["txtname"] = box1.Text;
+                    dtCurrentTable.Rows[i - 1]["txtarea"] = box2.Text;
+                    dtCurrentTable.Rows[i - 1]["txtDailyrequirement"] = box3.Text;
+                    dtCurrentTable.Rows[i - 1]["txtNumberofTubewells"] = box4.Text;
+                    dtCurrentTable.Rows[i - 1]["txtDetailsofAction"] = box5.Text;
+                    rowIndex++;
+                }
+                ViewState["CurrentTable"] = dtCurrentTable;
+            }
+        }
+
+        else
+        {
+            Response.Write("ViewState is null");
+        }
+    }
+    protected void lblfinalsubmit_Click(object sender, EventArgs e)
+    {
+        if (Session["USER_ID"] != null)
+        {
+            int _isSuccess = 0;
+            OracleTransaction transaction = null;
+            OracleCommand cmdd = new OracleCommand();
+            OracleConnection conn = new OracleConnection(connStr);
+            try
+            {
+                conn.Open();
+                SetRowData();
+                DataTable dtCurrentTable = (DataTable)ViewState["CurrentTable"];
+                if (dtCurrentTable.Rows.Count > 0)
+                {
+                    for (int i = 0; i < dtCurrentTable.Rows.Count; i++)
+                    {
+                        string str1, str2, str3, str4, q;
+                        string strQ2 = string.Empty;
+                        int _id = 0;
+                        _id = getmaxid();
+                        str1 = dtCurrentTable.Rows[i]["txtname"].ToString();
+                        str2 = dtCurrentTable.Rows[i]["txtarea"].ToString();
+                        str3 = dtCurrentTable.Rows[i]["txtDailyrequirement"].ToString();
+                        str4 = dtCurrentTable.Rows[i]["txtNumberofTubewells"].ToString();
+                        strQ2 = dtCurrentTable.Rows[i]["txtDetailsofAction"].ToString();
+                        q = "insert into DDAWATERBODIES_PARK(ID, NAME, AREA, WATERREQUIREMENT, NUMBEROFTUBEWELLS, DETAILSOFACTION, CREATEDDATE, CREATEDBY, STATUS) values (:ID, :NAME, :AREA, :WATERREQUIREMENT, :NUMBEROFTUBEWELLS, :DETAILSOFACTION, sysdate, :CREATEDBY, 'Active')";
+                        cmdd = new OracleCommand(q, conn);
+                        cmdd.Parameters.AddWithValue("ID", _id.ToString());
+                        cmdd.Parameters.AddWithValue("NAME", str1);
+                        cmdd.Parameters.AddWithValue("AREA", str2);
+                        cmdd.Parameters.AddWithValue("WATERREQUIREMENT", str3);
+                        cmdd.Parameters.AddWithValue("NUMBEROFTUBEWELLS", str4);
+                        cmdd.Parameters.AddWithValue("DETAILSOFACTION", strQ2);
+                        cmdd.Parameters.AddWithValue("CREATEDBY", userid);
+                        _isSuccess = Convert.ToInt32(cmdd.ExecuteNonQuery());
+                        if (_isSuccess > 0)
+                        {
+                            binddate();
+                            SetInitialRow();
+                            ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");
+                        }
+                        else
+                        {
+                            ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
+                        }
+                    }
+                }
+
+            }
+            catch (OracleException)
+            {
+                if (transaction != null)
+                {
+                    transaction.Rollback();
+                }
+            }
+            finally
+            {
+                cmdd.Dispose();
+                if (conn != null)
+                {
+                    conn.Close();
+                }
+            }
+        }
+        else
+        {
+            Response.Redirect("Login.aspx");
+        }
+    }
+    public int getmaxid()
+    {
+        int _incrduearra = 0;
+        OracleConnection con = new OracleConnection(connStr);
+        con.Open();
+        string qincrementar = "select decode(MAX(ID),Null,1,MAX(ID)+1) from DDAWATERBODIES_PARK";
+        OracleCommand cmdincrementar = new OracleCommand(qincrementar, con);
+        _incrduearra = Convert.ToInt32(cmdincrementar.ExecuteScalar());
+        return _incrduearra;
+    }
+    public void binddate()
+    {
+        DataTable dt = new DataTable();
+        OracleConnection con = new OracleConnection(connStr);
+        con.Open();
+        string qdue = "select * from DDAWATERBODIES_PARK where STATUS='Active' and CREATEDBY=:CREATEDBY";
+        OracleCommand cmddue = new OracleCommand(qdue, con);
+        cmddue.Parameters.AddWithValue("CREATEDBY", userid);
+        OracleDataAdapter da = new OracleDataAdapter(cmddue);
+        da.Fill(dt);
+        Gridview2.DataSource = dt;
+        Gridview2.DataBind();
+    }
+    protected void Gridview2_RowDeleting(object sender, GridViewDeleteEventArgs e)
+    {
+        int _isSuccess = 0;
+        int _id = Convert.ToInt32(Gridview2.DataKeys[e.RowIndex].Value.ToString());
+        OracleConnection con = new OracleConnection(connStr);
+        con.Open();
+        string qdel = "update DDAWATERBODIES_PARK set status='Inactive',MODIFIEDDATE=sysdate,MODIFIEDBY=:MODIFIEDBY  where ID=:ID";
+        OracleCommand cmddel = new OracleCommand(qdel, con);
+        cmddel.Parameters.AddWithValue("MODIFIEDBY", userid);
+        cmddel.Parameters.AddWithValue("ID", _id.ToString());
+        _isSuccess = Convert.ToInt32(cmddel.ExecuteNonQuery());
+        if (_isSuccess > 0)
+        {
+            binddate();
+            ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data deleted Successfully')</script>");
+        }
+        else
+        {
+            ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data not deleted!')</script>");
+        }
+    }
+    protected void btnlogout_Click(object sender, EventArgs e)
+    {
+        Session["USER_ID"] = null;
+        Session.Abandon();
+        Response.Redirect("Login.aspx");
+    }
+    string userid = string.Empty;
+    protected void btnback_Click(object sender, EventArgs e)
+    {
+        Response.Redirect("Home.aspx");
+    }
+}
