@@ -56,6 +56,12 @@ public sealed class Browser
         return values;
     }
 
+    // The full name of the first input whose name ends in the given ID.
+    public string Field(string id)
+    {
+        return Regex.Match(Html, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
+    }
+
     public bool Alerts(string message)
     {
         return Html.Contains("alert('" + message + "')");
