@@ -6,6 +6,9 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
+// The pages number new rows MAX(ID)+1, so two submits at once can collide: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // A browser on the running site: keeps the session cookie, follows redirects, and posts a page's
 // form back with its hidden fields and text boxes as they stand, changed by the fields given.
 public sealed class Browser
