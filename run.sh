@@ -3,6 +3,7 @@
 # ./run.sh test:  the same start in the background, then the tests against it, then stops what it started.
 set -euo pipefail
 cd "$(dirname "$0")"
+export PATH=$PATH:/usr/sbin:/sbin
 ROOT=$PWD
 URL=http://127.0.0.1:8080/Login.aspx
 PIDS=()
@@ -14,7 +15,7 @@ DB_PASS=$(setting Password)
 
 install() {
     for tool in mono fastcgi-mono-server4 nginx mariadbd mysql curl; do
-        command -v "$tool" >/dev/null || PATH=$PATH:/usr/sbin command -v "$tool" >/dev/null || {
+        type -P "$tool" >/dev/null || {
             apt-get update -qq
             DEBIAN_FRONTEND=noninteractive apt-get install -y -qq \
                 mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl

@@ -191,7 +191,7 @@ public partial class Add : System.Web.UI.Page
                 Gridview1.DataSource = dt;
                 Gridview1.DataBind();
 
-                for (int i = 0; i < Gridview1.Rows.Count - 1; i++)
+                for (int i = 0; i < Gridview1.Rows.Count; i++)
                 {
                     Gridview1.Rows[i].Cells[0].Text = Convert.ToString(i + 1);
                 }

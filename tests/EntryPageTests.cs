@@ -86,6 +86,7 @@ public class EntryPageTests
         await browser.Post((browser.Field("ButtonAdd"), "Add New Row"));
         await browser.Post(("Gridview1$ctl03$txtname", "second"), ("__EVENTTARGET", "Gridview1"), ("__EVENTARGUMENT", "Delete$0"));
         Assert.Equal(new[] { "second" }, browser.Boxes("txtname"));
+        Assert.Matches("<td>1</td><td><input [^>]*name=\"Gridview1\\$ctl02\\$txtname\"", browser.Html);
     }
 
     [Fact]
