@@ -34,6 +34,11 @@ database() {
     if [ "$(mysql -N -e "SELECT COUNT(*) FROM information_schema.tables WHERE table_schema='$DB_USER'")" = 0 ]; then
         { echo "SET sql_mode=ORACLE;"; cat src/App_Data/schema.sql; } | mysql "$DB_USER"
     fi
+    # A database made before the ID sequences gets them, numbering on from its rows.
+    for table in DDAWATERBODIES DDAWATERBODIES_NEW DDAWATERBODIES_PARK; do
+        next=$(mysql -N "$DB_USER" -e "SELECT COALESCE(MAX(ID), 0) + 1 FROM $table")
+        mysql "$DB_USER" -e "CREATE SEQUENCE IF NOT EXISTS ${table}_SEQ START WITH $next"
+    done
 }
 
 stop() {

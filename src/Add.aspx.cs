@@ -261,6 +261,7 @@ public partial class Add : System.Web.UI.Page
             try
             {
                 objConnection.Open();
+                oraTran = objConnection.BeginTransaction();
                 SetRowData();
                 DataTable dt = (DataTable)ViewState["CurrentTable"];
                 if (dt.Rows.Count > 0)
@@ -286,6 +287,7 @@ public partial class Add : System.Web.UI.Page
                         string strqry = @"insert into DDAWATERBODIES(ID, NAME, WHETHERINSIDEPARK, DEMARCATED, AREA, DRY, WET, WATERSPREADAREA, ALREADYREVIVED, REVIVEDDURINGMONTH, TIMELINEFORWATERBODY, CREATEDDATE,CREATEDBY,STATUS) values (:pid,:pname,:pinsidepark,:pdemarcated,:parea,:pdry,:pwet,:pspred,:palreadyrevived,:previved,:ptimeline,sysdate,:pcreatedby,'Active')";
 
                         objOleDBCmd = new OracleCommand(strqry, objConnection);
+                        objOleDBCmd.Transaction = oraTran;
                         objOleDBCmd.Parameters.AddWithValue("pid", waterid.ToString());
                         objOleDBCmd.Parameters.AddWithValue("pname", name);
                         objOleDBCmd.Parameters.AddWithValue("pinsidepark", insidepark);
@@ -299,16 +301,17 @@ public partial class Add : System.Web.UI.Page
                         objOleDBCmd.Parameters.AddWithValue("ptimeline", time);
                         objOleDBCmd.Parameters.AddWithValue("pcreatedby", userid);
                         cnt = Convert.ToInt32(objOleDBCmd.ExecuteNonQuery());
-                        if (cnt > 0)
-                        {
-                            binddate();
-                            SetInitialRow();
-                            ClientScript.RegisterStartupScript(Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");
-                        }
-                        else
-                        {
-                            ClientScript.RegisterStartupScript(Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
-                        }
+                    }
+                    oraTran.Commit();
+                    if (cnt > 0)
+                    {
+                        binddate();
+                        SetInitialRow();
+                        ClientScript.RegisterStartupScript(Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");
+                    }
+                    else
+                    {
+                        ClientScript.RegisterStartupScript(Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
                     }
                 }
             }
@@ -318,6 +321,7 @@ public partial class Add : System.Web.UI.Page
                 {
                     oraTran.Rollback();
                 }
+                ClientScript.RegisterStartupScript(Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
             }
             finally
             {
@@ -341,9 +345,10 @@ public partial class Add : System.Web.UI.Page
         Int32 id = 0;
         OracleConnection objConnection = new OracleConnection(connStr);
         objConnection.Open();
-        string qry = "select decode(MAX(ID),Null,1,MAX(ID)+1) from DDAWATERBODIES";
+        string qry = "select DDAWATERBODIES_SEQ.NEXTVAL from dual";
         OracleCommand objOleDBCmd = new OracleCommand(qry, objConnection);
         id = Convert.ToInt32(objOleDBCmd.ExecuteScalar());
+        objConnection.Close();
         return id;
     }
     #endregion
@@ -358,6 +363,7 @@ public partial class Add : System.Web.UI.Page
         objOleDBCmd.Parameters.AddWithValue("pcreatedby", userid);
         OracleDataAdapter da = new OracleDataAdapter(objOleDBCmd);
         da.Fill(dt);
+        objConnection.Close();
         Gridview2.DataSource = dt;
         Gridview2.DataBind();
     }
@@ -377,6 +383,7 @@ public partial class Add : System.Web.UI.Page
         objOleDBCmd.Parameters.AddWithValue("pmodifiedby", userid);
         objOleDBCmd.Parameters.AddWithValue("pid", UserId.ToString());
         res = Convert.ToInt32(objOleDBCmd.ExecuteNonQuery());
+        objConnection.Close();
         if (res > 0)
         {
             binddate();

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
-// The pages number new rows MAX(ID)+1, so two submits at once can collide: one test at a time.
+// One test at a time: a test counts the database sessions that the site holds open.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // A browser on the running site: keeps the session cookie, follows redirects, and posts a page's

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -73,6 +74,57 @@ public class EntryPageTests
         Assert.True(browser.Alerts("Data deleted Successfully"), browser.Html);
         Assert.DoesNotContain(first, browser.Html);
         Assert.Contains(second, browser.Html);
+    }
+
+    [Theory]
+    [InlineData("Add.aspx")]
+    [InlineData("WaterBodies.aspx")]
+    [InlineData("WaterBodiesPark.aspx")]
+    public async Task SubmitsAtTheSameTimeAllSave(string page)
+    {
+        await Task.WhenAll(Enumerable.Range(0, 4).Select(_ => SubmitTwoRows(page, "tester1", "secret1")));
+    }
+
+    [Theory]
+    [InlineData("Add.aspx")]
+    [InlineData("WaterBodies.aspx")]
+    [InlineData("WaterBodiesPark.aspx")]
+    public async Task ARowThatFailsSavesNoRowOfTheSubmitAndSaysSo(string page)
+    {
+        string[] boxes = Boxes[page];
+        Browser browser = await Browser.SignIn("tester1", "secret1");
+        await browser.Get(page);
+        string first = Unique("first"), tooLong = Unique(new string('x', 500));
+        await browser.Post(Row(0, boxes, first).Append((browser.Field("ButtonAdd"), "Add New Row")).ToArray());
+        await browser.Post(Row(1, boxes, tooLong).Append(("lblfinalsubmit", "Submit")).ToArray());
+        Assert.True(browser.Alerts("Some thing went wrong!"), browser.Html);
+        Assert.Equal(new[] { first, tooLong }, browser.Boxes("txtname"));
+        await browser.Get(page);
+        Assert.DoesNotContain(first, browser.Html);
+    }
+
+    // The database sessions that the site holds open, counted on the server.
+    static int Sessions()
+    {
+        ProcessStartInfo mysql = new ProcessStartInfo("mysql", "-N -e \"SELECT COUNT(*) FROM information_schema.PROCESSLIST WHERE USER='waterbodies'\"")
+        {
+            RedirectStandardOutput = true
+        };
+        using (Process process = Process.Start(mysql))
+            return int.Parse(process.StandardOutput.ReadToEnd());
+    }
+
+    [Theory]
+    [InlineData("Add.aspx")]
+    [InlineData("WaterBodiesPark.aspx")]
+    public async Task SubmitsAndRemovalsCloseTheirDatabaseSessions(string page)
+    {
+        for (int i = 0; i < 5; i++)
+        {
+            (Browser browser, string first, _) = await SubmitTwoRows(page, "tester1", "secret1");
+            await MarkInactive(browser, first);
+        }
+        Assert.InRange(Sessions(), 0, 20);
     }
 
     [Fact]

@@ -256,6 +256,7 @@ public partial class WaterBodies : System.Web.UI.Page
             {
  
              connnew.Open();
+            transaction = connnew.BeginTransaction();
             SetRowData();
             DataTable dt = (DataTable)ViewState["CurrentTable"];
             if (dt.Rows.Count > 0)
@@ -284,6 +285,7 @@ public partial class WaterBodies : System.Web.UI.Page
 
 
                 cmd = new OracleCommand(cmdstr, connnew);
+                cmd.Transaction = transaction;
                 cmd.Parameters.AddWithValue("p_id", getid);
                 cmd.Parameters.AddWithValue("p_name", txtname);
                 cmd.Parameters.AddWithValue("p_geo", txtgeo);
@@ -295,6 +297,9 @@ public partial class WaterBodies : System.Web.UI.Page
                 cmd.Parameters.AddWithValue("p_detailsofaction", txtDetailsofAction);
                 cmd.Parameters.AddWithValue("p_createdby", userid);
                 i = Convert.ToInt32(cmd.ExecuteNonQuery());
+          }
+            }
+            transaction.Commit();
  
                 if (i > 0)
                 {
@@ -308,9 +313,6 @@ public partial class WaterBodies : System.Web.UI.Page
                 {
                     ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
                 }
-
-          }
-            }
             }
  
  
@@ -318,7 +320,11 @@ public partial class WaterBodies : System.Web.UI.Page
           }
             catch (OracleException)
             {
-                transaction.Rollback();
+                if (transaction != null)
+                {
+                    transaction.Rollback();
+                }
+                ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
             }
 
             finally
@@ -343,7 +349,7 @@ public partial class WaterBodies : System.Web.UI.Page
 
         OracleConnection conn1 = new OracleConnection(connStr);
         conn1.Open();
-        string cmdstr1 = "select decode(MAX(ID),Null,1,MAX(ID)+1) from DDAWATERBODIES_NEW";
+        string cmdstr1 = "select DDAWATERBODIES_NEW_SEQ.NEXTVAL from dual";
 
 
 

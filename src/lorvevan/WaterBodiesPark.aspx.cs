@@ -188,6 +188,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
             try
             {
                 conn.Open();
+                transaction = conn.BeginTransaction();
                 SetRowData();
                 DataTable dtCurrentTable = (DataTable)ViewState["CurrentTable"];
                 if (dtCurrentTable.Rows.Count > 0)
@@ -205,6 +206,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
                         strQ2 = dtCurrentTable.Rows[i]["txtDetailsofAction"].ToString();
                         q = "insert into DDAWATERBODIES_PARK(ID, NAME, AREA, WATERREQUIREMENT, NUMBEROFTUBEWELLS, DETAILSOFACTION, CREATEDDATE, CREATEDBY, STATUS) values (:ID, :NAME, :AREA, :WATERREQUIREMENT, :NUMBEROFTUBEWELLS, :DETAILSOFACTION, sysdate, :CREATEDBY, 'Active')";
                         cmdd = new OracleCommand(q, conn);
+                        cmdd.Transaction = transaction;
                         cmdd.Parameters.AddWithValue("ID", _id.ToString());
                         cmdd.Parameters.AddWithValue("NAME", str1);
                         cmdd.Parameters.AddWithValue("AREA", str2);
@@ -213,16 +215,17 @@ public partial class WaterBodiesPark : System.Web.UI.Page
                         cmdd.Parameters.AddWithValue("DETAILSOFACTION", strQ2);
                         cmdd.Parameters.AddWithValue("CREATEDBY", userid);
                         _isSuccess = Convert.ToInt32(cmdd.ExecuteNonQuery());
-                        if (_isSuccess > 0)
-                        {
-                            binddate();
-                            SetInitialRow();
-                            ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");
-                        }
-                        else
-                        {
-                            ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
-                        }
+                    }
+                    transaction.Commit();
+                    if (_isSuccess > 0)
+                    {
+                        binddate();
+                        SetInitialRow();
+                        ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");
+                    }
+                    else
+                    {
+                        ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
                     }
                 }
 
@@ -233,6 +236,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
                 {
                     transaction.Rollback();
                 }
+                ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Some thing went wrong!')</script>");
             }
             finally
             {
@@ -253,9 +257,10 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         int _incrduearra = 0;
         OracleConnection con = new OracleConnection(connStr);
         con.Open();
-        string qincrementar = "select decode(MAX(ID),Null,1,MAX(ID)+1) from DDAWATERBODIES_PARK";
+        string qincrementar = "select DDAWATERBODIES_PARK_SEQ.NEXTVAL from dual";
         OracleCommand cmdincrementar = new OracleCommand(qincrementar, con);
         _incrduearra = Convert.ToInt32(cmdincrementar.ExecuteScalar());
+        con.Close();
         return _incrduearra;
     }
     public void binddate()
@@ -268,6 +273,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         cmddue.Parameters.AddWithValue("CREATEDBY", userid);
         OracleDataAdapter da = new OracleDataAdapter(cmddue);
         da.Fill(dt);
+        con.Close();
         Gridview2.DataSource = dt;
         Gridview2.DataBind();
     }
@@ -282,6 +288,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         cmddel.Parameters.AddWithValue("MODIFIEDBY", userid);
         cmddel.Parameters.AddWithValue("ID", _id.ToString());
         _isSuccess = Convert.ToInt32(cmddel.ExecuteNonQuery());
+        con.Close();
         if (_isSuccess > 0)
         {
             binddate();

@@ -1,6 +1,7 @@
 // Stand-in for System.Data.OracleClient: no Oracle server or client library can be had here.
 // Only the members the pages call. The work is handed on to MySqlConnector against MariaDB in
-// sql_mode=ORACLE, which runs the pages' Oracle SQL as written; ":name" placeholders become "@name",
+// sql_mode=ORACLE (strict, so that a value too long for its column fails as in Oracle), which runs
+// the pages' Oracle SQL as written; ":name" placeholders become "@name",
 // the User Id of the connection string is the database (the user's schema), and database errors
 // surface as OracleException.
 using System;
@@ -33,12 +34,18 @@ namespace System.Data.OracleClient
             try
             {
                 Inner.Open();
-                new MySqlCommand("SET sql_mode=ORACLE", Inner).ExecuteNonQuery();
+                new MySqlCommand("SET sql_mode='ORACLE,STRICT_ALL_TABLES'", Inner).ExecuteNonQuery();
             }
             catch (MySqlException ex)
             {
                 throw new OracleException(ex);
             }
+        }
+
+        public OracleTransaction BeginTransaction()
+        {
+            try { return new OracleTransaction(Inner.BeginTransaction()); }
+            catch (MySqlException ex) { throw new OracleException(ex); }
         }
 
         public void Close()
@@ -63,6 +70,11 @@ namespace System.Data.OracleClient
         }
 
         public OracleParameterCollection Parameters { get; private set; }
+
+        public OracleTransaction Transaction
+        {
+            set { Inner.Transaction = value.Inner; }
+        }
 
         public int ExecuteNonQuery()
         {
@@ -113,15 +125,25 @@ namespace System.Data.OracleClient
         }
     }
 
-    // No page begins a transaction: the pages only declare one and roll it back if it is set.
     public sealed class OracleTransaction
     {
-        private OracleTransaction()
+        internal readonly MySqlTransaction Inner;
+
+        internal OracleTransaction(MySqlTransaction inner)
         {
+            Inner = inner;
+        }
+
+        public void Commit()
+        {
+            try { Inner.Commit(); }
+            catch (MySqlException ex) { throw new OracleException(ex); }
         }
 
         public void Rollback()
         {
+            try { Inner.Rollback(); }
+            catch (MySqlException ex) { throw new OracleException(ex); }
         }
     }
 
