@@ -35,16 +35,23 @@ public class EntryPageTests
         return Regex.Matches(grid, "<tr>.*?</tr>", RegexOptions.Singleline).Select(m => m.Value).Skip(1).ToList();
     }
 
-    // Signed in, submits two entry rows through the page; returns the browser and the rows' names.
-    internal static async Task<(Browser, string, string)> SubmitTwoRows(string page, string user, string password)
+    // Signed in, enters two rows with the given names through the page and submits them.
+    static async Task<Browser> EnterAndSubmit(string page, string user, string password, string first, string second)
     {
         string[] boxes = Boxes[page];
         Browser browser = await Browser.SignIn(user, password);
         await browser.Get(page);
-        string first = Unique("first"), second = Unique("second");
         await browser.Post(Row(0, boxes, first).Append((browser.Field("ButtonAdd"), "Add New Row")).ToArray());
         Assert.Equal(new[] { first, "" }, browser.Boxes("txtname"));
         await browser.Post(Row(1, boxes, second).Append(("lblfinalsubmit", "Submit")).ToArray());
+        return browser;
+    }
+
+    // Signed in, submits two entry rows through the page; returns the browser and the rows' names.
+    internal static async Task<(Browser, string, string)> SubmitTwoRows(string page, string user, string password)
+    {
+        string first = Unique("first"), second = Unique("second");
+        Browser browser = await EnterAndSubmit(page, user, password, first, second);
         Assert.True(browser.Alerts("Data Submit Successfully"), browser.Html);
         return (browser, first, second);
     }
@@ -91,12 +98,8 @@ public class EntryPageTests
     [InlineData("WaterBodiesPark.aspx")]
     public async Task ARowThatFailsSavesNoRowOfTheSubmitAndSaysSo(string page)
     {
-        string[] boxes = Boxes[page];
-        Browser browser = await Browser.SignIn("tester1", "secret1");
-        await browser.Get(page);
         string first = Unique("first"), tooLong = Unique(new string('x', 500));
-        await browser.Post(Row(0, boxes, first).Append((browser.Field("ButtonAdd"), "Add New Row")).ToArray());
-        await browser.Post(Row(1, boxes, tooLong).Append(("lblfinalsubmit", "Submit")).ToArray());
+        Browser browser = await EnterAndSubmit(page, "tester1", "secret1", first, tooLong);
         Assert.True(browser.Alerts("Some thing went wrong!"), browser.Html);
         Assert.Equal(new[] { first, tooLong }, browser.Boxes("txtname"));
         await browser.Get(page);
