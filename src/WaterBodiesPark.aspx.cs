@@ -183,7 +183,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         {
             int _isSuccess = 0;
             OracleTransaction transaction = null;
-            OracleCommand cmdd = new OracleCommand();
+            OracleCommand cmdinsert = new OracleCommand();
             OracleConnection conn = new OracleConnection(connStr);
             try
             {
@@ -195,26 +195,26 @@ public partial class WaterBodiesPark : System.Web.UI.Page
                 {
                     for (int i = 0; i < dtCurrentTable.Rows.Count; i++)
                     {
-                        string str1, str2, str3, str4, q;
-                        string strQ2 = string.Empty;
+                        string name, area, dailyrequirement, numberoftubewells, qinsert;
+                        string detailsofaction = string.Empty;
                         int _id = 0;
                         _id = getmaxid();
-                        str1 = dtCurrentTable.Rows[i]["txtname"].ToString();
-                        str2 = dtCurrentTable.Rows[i]["txtarea"].ToString();
-                        str3 = dtCurrentTable.Rows[i]["txtDailyrequirement"].ToString();
-                        str4 = dtCurrentTable.Rows[i]["txtNumberofTubewells"].ToString();
-                        strQ2 = dtCurrentTable.Rows[i]["txtDetailsofAction"].ToString();
-                        q = "insert into DDAWATERBODIES_PARK(ID, NAME, AREA, WATERREQUIREMENT, NUMBEROFTUBEWELLS, DETAILSOFACTION, CREATEDDATE, CREATEDBY, STATUS) values (:ID, :NAME, :AREA, :WATERREQUIREMENT, :NUMBEROFTUBEWELLS, :DETAILSOFACTION, sysdate, :CREATEDBY, 'Active')";
-                        cmdd = new OracleCommand(q, conn);
-                        cmdd.Transaction = transaction;
-                        cmdd.Parameters.AddWithValue("ID", _id.ToString());
-                        cmdd.Parameters.AddWithValue("NAME", str1);
-                        cmdd.Parameters.AddWithValue("AREA", str2);
-                        cmdd.Parameters.AddWithValue("WATERREQUIREMENT", str3);
-                        cmdd.Parameters.AddWithValue("NUMBEROFTUBEWELLS", str4);
-                        cmdd.Parameters.AddWithValue("DETAILSOFACTION", strQ2);
-                        cmdd.Parameters.AddWithValue("CREATEDBY", userid);
-                        _isSuccess = Convert.ToInt32(cmdd.ExecuteNonQuery());
+                        name = dtCurrentTable.Rows[i]["txtname"].ToString();
+                        area = dtCurrentTable.Rows[i]["txtarea"].ToString();
+                        dailyrequirement = dtCurrentTable.Rows[i]["txtDailyrequirement"].ToString();
+                        numberoftubewells = dtCurrentTable.Rows[i]["txtNumberofTubewells"].ToString();
+                        detailsofaction = dtCurrentTable.Rows[i]["txtDetailsofAction"].ToString();
+                        qinsert = "insert into DDAWATERBODIES_PARK(ID, NAME, AREA, WATERREQUIREMENT, NUMBEROFTUBEWELLS, DETAILSOFACTION, CREATEDDATE, CREATEDBY, STATUS) values (:ID, :NAME, :AREA, :WATERREQUIREMENT, :NUMBEROFTUBEWELLS, :DETAILSOFACTION, sysdate, :CREATEDBY, 'Active')";
+                        cmdinsert = new OracleCommand(qinsert, conn);
+                        cmdinsert.Transaction = transaction;
+                        cmdinsert.Parameters.AddWithValue("ID", _id.ToString());
+                        cmdinsert.Parameters.AddWithValue("NAME", name);
+                        cmdinsert.Parameters.AddWithValue("AREA", area);
+                        cmdinsert.Parameters.AddWithValue("WATERREQUIREMENT", dailyrequirement);
+                        cmdinsert.Parameters.AddWithValue("NUMBEROFTUBEWELLS", numberoftubewells);
+                        cmdinsert.Parameters.AddWithValue("DETAILSOFACTION", detailsofaction);
+                        cmdinsert.Parameters.AddWithValue("CREATEDBY", userid);
+                        _isSuccess = Convert.ToInt32(cmdinsert.ExecuteNonQuery());
                     }
                     transaction.Commit();
                     if (_isSuccess > 0)
@@ -240,7 +240,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
             }
             finally
             {
-                cmdd.Dispose();
+                cmdinsert.Dispose();
                 if (conn != null)
                 {
                     conn.Close();
@@ -254,24 +254,24 @@ public partial class WaterBodiesPark : System.Web.UI.Page
     }
     public int getmaxid()
     {
-        int _incrduearra = 0;
+        int _id = 0;
         OracleConnection con = new OracleConnection(connStr);
         con.Open();
-        string qincrementar = "select DDAWATERBODIES_PARK_SEQ.NEXTVAL from dual";
-        OracleCommand cmdincrementar = new OracleCommand(qincrementar, con);
-        _incrduearra = Convert.ToInt32(cmdincrementar.ExecuteScalar());
+        string qid = "select DDAWATERBODIES_PARK_SEQ.NEXTVAL from dual";
+        OracleCommand cmdid = new OracleCommand(qid, con);
+        _id = Convert.ToInt32(cmdid.ExecuteScalar());
         con.Close();
-        return _incrduearra;
+        return _id;
     }
     public void binddate()
     {
         DataTable dt = new DataTable();
         OracleConnection con = new OracleConnection(connStr);
         con.Open();
-        string qdue = "select * from DDAWATERBODIES_PARK where STATUS='Active' and CREATEDBY=:CREATEDBY";
-        OracleCommand cmddue = new OracleCommand(qdue, con);
-        cmddue.Parameters.AddWithValue("CREATEDBY", userid);
-        OracleDataAdapter da = new OracleDataAdapter(cmddue);
+        string qlist = "select * from DDAWATERBODIES_PARK where STATUS='Active' and CREATEDBY=:CREATEDBY";
+        OracleCommand cmdlist = new OracleCommand(qlist, con);
+        cmdlist.Parameters.AddWithValue("CREATEDBY", userid);
+        OracleDataAdapter da = new OracleDataAdapter(cmdlist);
         da.Fill(dt);
         con.Close();
         Gridview2.DataSource = dt;
