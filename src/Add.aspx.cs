@@ -27,7 +27,7 @@ public partial class Add : System.Web.UI.Page
         if (!Page.IsPostBack)
         {
             SetInitialRow();
-            binddate();
+            binddata();
         }
     }
     private void SetInitialRow()
@@ -269,13 +269,13 @@ public partial class Add : System.Web.UI.Page
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         string name, insidepark, demarcated, dry, wet, spred, alreadyrevived, revived, time;
-                        string areaid = string.Empty;
+                        string area = string.Empty;
                         int waterid = 0;
                         waterid = getmaxid();
                         name = dt.Rows[i]["txtname"].ToString();
                         insidepark = dt.Rows[i]["txtWhetherinsidepark"].ToString();
                         demarcated = dt.Rows[i]["txtDemarcated"].ToString();
-                        areaid= dt.Rows[i]["txtarea"].ToString();
+                        area= dt.Rows[i]["txtarea"].ToString();
                         dry = dt.Rows[i]["txtdry"].ToString();
                         wet = dt.Rows[i]["txtwet"].ToString();
                         spred = dt.Rows[i]["txtwaterspred"].ToString();
@@ -292,7 +292,7 @@ public partial class Add : System.Web.UI.Page
                         objOleDBCmd.Parameters.AddWithValue("pname", name);
                         objOleDBCmd.Parameters.AddWithValue("pinsidepark", insidepark);
                         objOleDBCmd.Parameters.AddWithValue("pdemarcated", demarcated);
-                        objOleDBCmd.Parameters.AddWithValue("parea", areaid);
+                        objOleDBCmd.Parameters.AddWithValue("parea", area);
                         objOleDBCmd.Parameters.AddWithValue("pdry", dry);
                         objOleDBCmd.Parameters.AddWithValue("pwet", wet);
                         objOleDBCmd.Parameters.AddWithValue("pspred", spred);
@@ -305,7 +305,7 @@ public partial class Add : System.Web.UI.Page
                     oraTran.Commit();
                     if (cnt > 0)
                     {
-                        binddate();
+                        binddata();
                         SetInitialRow();
                         ClientScript.RegisterStartupScript(Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");
                     }
@@ -353,7 +353,7 @@ public partial class Add : System.Web.UI.Page
     }
     #endregion
     #region "bind data"
-    public void binddate()
+    public void binddata()
     {
         DataTable dt = new DataTable();
         OracleConnection objConnection = new OracleConnection(connStr);
@@ -372,7 +372,7 @@ public partial class Add : System.Web.UI.Page
     protected void Gridview2_RowDeleting(object sender, GridViewDeleteEventArgs e)
     {
         Int32 res = 0;
-        int UserId = Convert.ToInt32(Gridview2.DataKeys[e.RowIndex].Value.ToString());
+        int id = Convert.ToInt32(Gridview2.DataKeys[e.RowIndex].Value.ToString());
 
 
         OracleConnection objConnection = new OracleConnection(connStr);
@@ -381,12 +381,12 @@ public partial class Add : System.Web.UI.Page
 
         OracleCommand objOleDBCmd = new OracleCommand(str, objConnection);
         objOleDBCmd.Parameters.AddWithValue("pmodifiedby", userid);
-        objOleDBCmd.Parameters.AddWithValue("pid", UserId.ToString());
+        objOleDBCmd.Parameters.AddWithValue("pid", id.ToString());
         res = Convert.ToInt32(objOleDBCmd.ExecuteNonQuery());
         objConnection.Close();
         if (res > 0)
         {
-            binddate();
+            binddata();
             ClientScript.RegisterStartupScript(Page.GetType(), "validation", "<script language='javascript'>alert('Data deleted Successfully')</script>");
         }
         else

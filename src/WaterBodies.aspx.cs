@@ -31,7 +31,7 @@ public partial class WaterBodies : System.Web.UI.Page
      if (!Page.IsPostBack)
      {
          SetInitialRow();
-         binddate();
+         binddata();
      }
     }
      
@@ -304,7 +304,7 @@ public partial class WaterBodies : System.Web.UI.Page
                 if (i > 0)
                 {
 
-                    binddate();
+                    binddata();
                     SetInitialRow();
                     ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");            
                 }
@@ -345,7 +345,7 @@ public partial class WaterBodies : System.Web.UI.Page
 
     public int getmaxid()
     {
-        int resul = 0;
+        int id = 0;
 
         OracleConnection conn1 = new OracleConnection(connStr);
         conn1.Open();
@@ -354,14 +354,14 @@ public partial class WaterBodies : System.Web.UI.Page
 
 
         OracleCommand cmd = new OracleCommand(cmdstr1, conn1);
-        resul = Convert.ToInt32(cmd.ExecuteScalar());
+        id = Convert.ToInt32(cmd.ExecuteScalar());
         conn1.Close();
 
-        return resul;
+        return id;
 
     }
     
-    public void binddate()
+    public void binddata()
     {
         DataTable dt1 = new DataTable();
 
@@ -384,7 +384,7 @@ public partial class WaterBodies : System.Web.UI.Page
     {
         int result = 0;
 
-        int Ids = Convert.ToInt32(Gridview2.DataKeys[e.RowIndex].Value.ToString());
+        int id = Convert.ToInt32(Gridview2.DataKeys[e.RowIndex].Value.ToString());
 
         OracleConnection conn1 = new OracleConnection(connStr);
         conn1.Open();
@@ -394,13 +394,13 @@ public partial class WaterBodies : System.Web.UI.Page
 
         OracleCommand cmd1 = new OracleCommand(cmdstr1, conn1);
         cmd1.Parameters.AddWithValue("p_modifiedby", userid);
-        cmd1.Parameters.AddWithValue("p_id", Ids);
+        cmd1.Parameters.AddWithValue("p_id", id);
         result = Convert.ToInt32(cmd1.ExecuteNonQuery());
         conn1.Close();
 
         if (result > 0)
         {
-            binddate();
+            binddata();
             ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data deleted Successfully')</script>");
         }
         else

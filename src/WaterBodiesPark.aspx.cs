@@ -24,7 +24,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         if (!Page.IsPostBack)
         {
             SetInitialRow();
-            binddate();
+            binddata();
         }
     }
     private void SetInitialRow()
@@ -219,7 +219,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
                     transaction.Commit();
                     if (_isSuccess > 0)
                     {
-                        binddate();
+                        binddata();
                         SetInitialRow();
                         ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data Submit Successfully')</script>");
                     }
@@ -263,7 +263,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         con.Close();
         return _id;
     }
-    public void binddate()
+    public void binddata()
     {
         DataTable dt = new DataTable();
         OracleConnection con = new OracleConnection(connStr);
@@ -291,7 +291,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         con.Close();
         if (_isSuccess > 0)
         {
-            binddate();
+            binddata();
             ClientScript.RegisterStartupScript(this.Page.GetType(), "validation", "<script language='javascript'>alert('Data deleted Successfully')</script>");
         }
         else

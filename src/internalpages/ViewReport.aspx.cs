@@ -21,12 +21,12 @@ public partial class ViewReport : System.Web.UI.Page
     {
         if (!Page.IsPostBack)
         {
-            binddate();
+            binddata();
 
         }
     }
 
-    public void binddate()
+    public void binddata()
     {
         DataTable dt1 = new DataTable();
 
