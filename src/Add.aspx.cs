@@ -181,7 +181,7 @@ public partial class Add : System.Web.UI.Page
         if (ViewState["CurrentTable"] != null)
         {
             DataTable dt = (DataTable)ViewState["CurrentTable"];
-            Int32 rowId = Convert.ToInt32(e.RowIndex);
+            Int32 rowId = e.RowIndex;
 
             if (dt.Rows.Count > 1)
             {
@@ -300,7 +300,7 @@ public partial class Add : System.Web.UI.Page
                         objOleDBCmd.Parameters.AddWithValue("previved", revived);
                         objOleDBCmd.Parameters.AddWithValue("ptimeline", time);
                         objOleDBCmd.Parameters.AddWithValue("pcreatedby", userid);
-                        cnt = Convert.ToInt32(objOleDBCmd.ExecuteNonQuery());
+                        cnt = objOleDBCmd.ExecuteNonQuery();
                     }
                     oraTran.Commit();
                     if (cnt > 0)
@@ -382,7 +382,7 @@ public partial class Add : System.Web.UI.Page
         OracleCommand objOleDBCmd = new OracleCommand(str, objConnection);
         objOleDBCmd.Parameters.AddWithValue("pmodifiedby", userid);
         objOleDBCmd.Parameters.AddWithValue("pid", id.ToString());
-        res = Convert.ToInt32(objOleDBCmd.ExecuteNonQuery());
+        res = objOleDBCmd.ExecuteNonQuery();
         objConnection.Close();
         if (res > 0)
         {

@@ -174,7 +174,7 @@ public partial class WaterBodies : System.Web.UI.Page
         if (ViewState["CurrentTable"] != null)
         {
             DataTable dt = (DataTable)ViewState["CurrentTable"];
-            int rowID = Convert.ToInt32(e.RowIndex);
+            int rowID = e.RowIndex;
  
             if (dt.Rows.Count > 1)
             {
@@ -296,7 +296,7 @@ public partial class WaterBodies : System.Web.UI.Page
                 cmd.Parameters.AddWithValue("p_presentstatus", txtPresentStatus);
                 cmd.Parameters.AddWithValue("p_detailsofaction", txtDetailsofAction);
                 cmd.Parameters.AddWithValue("p_createdby", userid);
-                i = Convert.ToInt32(cmd.ExecuteNonQuery());
+                i = cmd.ExecuteNonQuery();
           }
             }
             transaction.Commit();
@@ -395,7 +395,7 @@ public partial class WaterBodies : System.Web.UI.Page
         OracleCommand cmd1 = new OracleCommand(cmdstr1, conn1);
         cmd1.Parameters.AddWithValue("p_modifiedby", userid);
         cmd1.Parameters.AddWithValue("p_id", id);
-        result = Convert.ToInt32(cmd1.ExecuteNonQuery());
+        result = cmd1.ExecuteNonQuery();
         conn1.Close();
 
         if (result > 0)

@@ -126,12 +126,11 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         if (ViewState["CurrentTable"] != null)
         {
             DataTable dt = (DataTable)ViewState["CurrentTable"];
-            int rowIndex = Convert.ToInt32(e.RowIndex);
+            int rowIndex = e.RowIndex;
             if (dt.Rows.Count > 1)
             {
                 dt.Rows.Remove(dt.Rows[rowIndex]);
-                DataRow drCurrentRow = null;
-                drCurrentRow = dt.NewRow();
+                dt.NewRow();
                 ViewState["CurrentTable"] = dt;
                 Gridview1.DataSource = dt;
                 Gridview1.DataBind();
@@ -214,7 +213,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
                         cmdinsert.Parameters.AddWithValue("NUMBEROFTUBEWELLS", numberoftubewells);
                         cmdinsert.Parameters.AddWithValue("DETAILSOFACTION", detailsofaction);
                         cmdinsert.Parameters.AddWithValue("CREATEDBY", userid);
-                        _isSuccess = Convert.ToInt32(cmdinsert.ExecuteNonQuery());
+                        _isSuccess = cmdinsert.ExecuteNonQuery();
                     }
                     transaction.Commit();
                     if (_isSuccess > 0)
@@ -287,7 +286,7 @@ public partial class WaterBodiesPark : System.Web.UI.Page
         OracleCommand cmddel = new OracleCommand(qdel, con);
         cmddel.Parameters.AddWithValue("MODIFIEDBY", userid);
         cmddel.Parameters.AddWithValue("ID", _id.ToString());
-        _isSuccess = Convert.ToInt32(cmddel.ExecuteNonQuery());
+        _isSuccess = cmddel.ExecuteNonQuery();
         con.Close();
         if (_isSuccess > 0)
         {
